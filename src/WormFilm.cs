@@ -20,6 +20,7 @@ namespace ReaperLizard
             On.RoomCamera.Update += RoomCameraUpdate;
             On.VoidSea.VoidWorm.DrawSprites += WormDrawSprites;
             On.VoidSea.VoidWorm.Update += WormUpdate;
+            On.VoidSea.VoidSeaScene.ctor += SceneCtor;
         }
 
         public static List<Vector2Int> pointsToScreenshot = new List<Vector2Int>();
