@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using BepInEx;
 using BepInEx.Bootstrap;
 using ReaperLizard;
@@ -16,10 +17,12 @@ namespace Tests
     /// </summary>
     internal static class Host
     {
-        public static readonly List<BaseUnityPlugin> Plugins = Chainloader.LoadPlugins(typeof(EnumExt_ReaperLizard).Assembly);
+        public static List<BaseUnityPlugin> Plugins;
 
-        static Host()
+        [ModuleInitializer]
+        internal static void Start()
         {
+            Plugins = Chainloader.LoadPlugins(typeof(EnumExt_ReaperLizard).Assembly);
             StaticWorld.InitStaticWorld();
         }
 
