@@ -29,7 +29,7 @@ string last = null;
 for (int frame = 0; frame < 300; frame++)
 {
     game.Update();
-    string now = "behaviour " + lizard.AI.behavior + ", shadow mode " + lizard.shadowMode + ", at tile " + room.GetTilePosition(lizard.firstChunk.pos).x + "," + room.GetTilePosition(lizard.firstChunk.pos).y + ", lurk tile " + lizard.AI.lurkTracker.lurkPosition.x + "," + lizard.AI.lurkTracker.lurkPosition.y;
+    string now = "behaviour " + lizard.AI.behavior + ", shadow mode " + lizard.shadowMode + ", at tile " + abstractLizard.pos.x + "," + abstractLizard.pos.y + ", lurk tile " + lizard.AI.lurkTracker.lurkPosition.x + "," + lizard.AI.lurkTracker.lurkPosition.y;
     if (now != last)
     {
         Console.WriteLine("frame " + frame + ": " + now);

@@ -138,7 +138,11 @@ public class Room
 
     public IntVector2 GetTilePosition(Vector2 pos) => new IntVector2((int)Math.Floor(pos.x / 20f), (int)Math.Floor(pos.y / 20f));
 
-    public WorldCoordinate GetWorldCoordinate(Vector2 pos) => new WorldCoordinate(this.abstractRoom.index, this.GetTilePosition(pos).x, this.GetTilePosition(pos).y, -1);
+    public WorldCoordinate GetWorldCoordinate(Vector2 pos)
+    {
+        IntVector2 tile = this.GetTilePosition(pos);
+        return new WorldCoordinate(this.abstractRoom.index, tile.x, tile.y, -1);
+    }
 
     public Vector2 MiddleOfTile(IntVector2 pos) => new Vector2(pos.x * 20f + 10f, pos.y * 20f + 10f);
 
@@ -273,15 +277,11 @@ public class AImap
                 }
             }
         }
-        foreach (IntVector2 from in this.Open(room))
+        List<IntVector2> open = Enumerable.Range(0, room.TileWidth * room.TileHeight).Select(i => new IntVector2(i % room.TileWidth, i / room.TileWidth)).Where(pos => !room.GetTile(pos).Solid).ToList();
+        foreach (IntVector2 from in open)
         {
-            this.tiles[from.x, from.y].visibility = this.Open(room).Count(to => room.VisualContact(from, to));
+            this.tiles[from.x, from.y].visibility = open.Count(to => room.VisualContact(from, to));
         }
-    }
-
-    private IEnumerable<IntVector2> Open(Room room)
-    {
-        return Enumerable.Range(0, room.TileWidth * room.TileHeight).Select(i => new IntVector2(i % room.TileWidth, i / room.TileWidth)).Where(pos => !room.GetTile(pos).Solid);
     }
 
     public AItile getAItile(IntVector2 pos) => pos.x >= 0 && pos.y >= 0 && pos.x < this.tiles.GetLength(0) && pos.y < this.tiles.GetLength(1) ? this.tiles[pos.x, pos.y] : outside;
