@@ -145,7 +145,6 @@ public static class StaticWorld
 
 public class LizardBreedParams : BreedParameters
 {
-    public CreatureTemplate.Type template;
     public Color standardColor;
     public float baseSpeed = 4f;
     public SpeedMultiplier[] terrainSpeeds = Enumerable.Repeat(new SpeedMultiplier(1f, 1f, 1f, 1f), Enum.GetValues(typeof(AItile.Accessibility)).Length).ToArray();
@@ -172,11 +171,6 @@ public class LizardBreedParams : BreedParameters
     public float limbQuickness = 0.5f;
     public int limbGripDelay = 1;
     public float toughness = 1f;
-
-    public LizardBreedParams(CreatureTemplate.Type template)
-    {
-        this.template = template;
-    }
 
     public class SpeedMultiplier
     {
@@ -207,7 +201,7 @@ public static class LizardBreeds
     /// </summary>
     private static CreatureTemplate BreedTemplateBody(CreatureTemplate.Type type, CreatureTemplate lizardAncestor)
     {
-        LizardBreedParams breed = new LizardBreedParams(type);
+        LizardBreedParams breed = new LizardBreedParams();
         if (type == CreatureTemplate.Type.GreenLizard)
         {
             breed.standardColor = new Color(0.2f, 1f, 0f);
@@ -356,13 +350,11 @@ public class UpdatableAndDeletable
 
 public class BodyChunk
 {
-    public PhysicalObject owner;
     public Vector2 pos;
     public float rad;
 
-    public BodyChunk(PhysicalObject owner, Vector2 pos, float rad)
+    public BodyChunk(Vector2 pos, float rad)
     {
-        this.owner = owner;
         this.pos = pos;
         this.rad = rad;
     }
@@ -370,7 +362,6 @@ public class BodyChunk
 
 public class PhysicalObject : UpdatableAndDeletable
 {
-    public AbstractPhysicalObject abstractPhysicalObject;
     public BodyChunk[] bodyChunks;
     public GraphicsModule graphicsModule;
 
@@ -419,9 +410,8 @@ public class Creature : PhysicalObject
     protected Creature(AbstractCreature abstractCreature, World world, int chunkCount)
     {
         this.abstractCreature = abstractCreature;
-        this.abstractPhysicalObject = abstractCreature;
         Vector2 start = new Vector2(abstractCreature.pos.x * 20f + 10f, abstractCreature.pos.y * 20f + 10f);
-        this.bodyChunks = Enumerable.Range(0, chunkCount).Select(i => new BodyChunk(this, start, 8f)).ToArray();
+        this.bodyChunks = Enumerable.Range(0, chunkCount).Select(i => new BodyChunk(start, 8f)).ToArray();
     }
 
     public CreatureTemplate Template => this.abstractCreature.creatureTemplate;
