@@ -30,10 +30,11 @@ namespace ReaperLizard
         {
             for (int j = 0; j < this.rags.segments.Length; j++)
             {
+                Vector2 anchor = this.Anchor(j);
                 for (int k = 0; k < PointsPerRag; k++)
                 {
-                    this.rags.segments[j][k, 0] = this.Anchor(j);
-                    this.rags.segments[j][k, 1] = this.Anchor(j);
+                    this.rags.segments[j][k, 0] = anchor;
+                    this.rags.segments[j][k, 1] = anchor;
                     this.rags.segments[j][k, 2] = default(Vector2);
                 }
             }
@@ -67,9 +68,9 @@ namespace ReaperLizard
         {
             for (int j = 0; j < this.rags.segments.Length; j++)
             {
+                Vector2[,] rag = this.rags.segments[j];
                 for (int k = 0; k < PointsPerRag; k++)
                 {
-                    Vector2[,] rag = this.rags.segments[j];
                     Vector2 pos = rag[k, 1] + (rag[k, 0] - rag[k, 1]) * timeStacker - camPos;
                     FSprite sprite = sLeaser.sprites[this.startSprite + j * PointsPerRag + k];
                     sprite.x = pos.x;
