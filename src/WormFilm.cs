@@ -30,6 +30,7 @@ namespace ReaperLizard
         public static int waitBetweenTime = 0;
 
         public static bool pauseVoidWorm;
+        public static int pauseToggledFrame = -1;
         public static bool freeCam;
         public static bool freeCamKeyDown;
 
@@ -156,11 +157,12 @@ namespace ReaperLizard
 
         public static void WormUpdate(On.VoidSea.VoidWorm.orig_Update orig, VoidWorm self, bool eu)
         {
-            // X is read only here, so it toggles once per updating worm on that frame; two worms
-            // cancel each other out.
-            if(Input.GetKeyDown(KeyCode.X))
+            // X is read only here, so it toggles once on the frame it is pressed, however many
+            // worms update on that frame.
+            if(Input.GetKeyDown(KeyCode.X) && pauseToggledFrame != Time.frameCount)
             {
                 pauseVoidWorm = !pauseVoidWorm;
+                pauseToggledFrame = Time.frameCount;
             }
             if (pauseVoidWorm)
             {

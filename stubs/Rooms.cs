@@ -46,7 +46,7 @@ public class RainWorldGame
 
     /// <summary>
     /// One frame: each camera's room updates, then the camera updates and draws; the keys pressed
-    /// this frame stop being down.
+    /// this frame stop being down, and the frame count goes up.
     /// </summary>
     public void Update()
     {
@@ -57,6 +57,7 @@ public class RainWorldGame
             camera.DrawUpdate(1f);
         }
         Input.EndFrame();
+        Time.frameCount++;
     }
 }
 

@@ -163,6 +163,11 @@ namespace UnityEngine
         }
     }
 
+    public static class Time
+    {
+        public static int frameCount;
+    }
+
     public static class ScreenCapture
     {
         /// <summary>
