@@ -243,14 +243,14 @@ namespace ReaperLizard
 
             // Runs last, because the relationships need every template and every full-length
             // relationship table in place.
-            ExampleLizardRelationships();
+            ReaperLizardRelationships();
         }
 
         /// <summary>
         /// Each call sets one direction only, from the first type toward the second. Mutual
         /// behaviour therefore needs two calls with the types swapped.
         /// </summary>
-        public static void ExampleLizardRelationships()
+        public static void ReaperLizardRelationships()
         {
             // Relationships are defined by two creature templates, the creature seeking the relationship as
             // the first type and the second being the target, along with the intensity of their opinion of the target,

@@ -17,8 +17,8 @@ namespace ReaperLizard
             On.MultiplayerUnlocks.SandboxUnlockForSymbolData += SandboxUnlockForSymbolData;
             On.MultiplayerUnlocks.SymbolDataForSandboxUnlock += SandboxIcon;
 
-            On.CreatureSymbol.ColorOfCreature += BGSSpriteColor;
-            On.CreatureSymbol.SpriteNameOfCreature += BGSSpriteName;
+            On.CreatureSymbol.ColorOfCreature += CreatureSymbol_ColorOfCreature;
+            On.CreatureSymbol.SpriteNameOfCreature += CreatureSymbol_SpriteNameOfCreature;
 
             On.MultiplayerUnlocks.SandboxItemUnlocked += Unlock;
             // Adding to the creature unlock list is what makes the sandbox menu offer a button for
@@ -66,7 +66,7 @@ namespace ReaperLizard
             else return orig(unlockID); 
         }
 
-        private static Color BGSSpriteColor(On.CreatureSymbol.orig_ColorOfCreature orig, IconSymbol.IconSymbolData iconData)
+        private static Color CreatureSymbol_ColorOfCreature(On.CreatureSymbol.orig_ColorOfCreature orig, IconSymbol.IconSymbolData iconData)
         {
             if (iconData.critType == EnumExt_ReaperLizard.ReaperLizard)
             {
@@ -76,7 +76,7 @@ namespace ReaperLizard
             }
             else return orig(iconData);
         }
-        private static string BGSSpriteName(On.CreatureSymbol.orig_SpriteNameOfCreature orig, IconSymbol.IconSymbolData iconData)
+        private static string CreatureSymbol_SpriteNameOfCreature(On.CreatureSymbol.orig_SpriteNameOfCreature orig, IconSymbol.IconSymbolData iconData)
         {
             // Loads the atlas before any icon name is returned, so the sprite named below can be
             // found when the icon is built.
