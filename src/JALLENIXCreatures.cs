@@ -136,33 +136,33 @@ namespace ReaperLizard
         public static void StartPatch()
         {
 
-            List<CreatureTemplate> creatureTemplateTypes = new List<CreatureTemplate>();
+            List<CreatureTemplate> creatureTemplates = new List<CreatureTemplate>();
             // Works on a copy, because the static array is replaced below.
-            creatureTemplateTypes.AddRange(StaticWorld.creatureTemplates);
+            creatureTemplates.AddRange(StaticWorld.creatureTemplates);
 
             List<TileTypeResistance> tileTypeResistances = new List<TileTypeResistance>();
             List<TileConnectionResistance> tileConnectResistances = new List<TileConnectionResistance>();
 
             CreatureTemplate blueLiz = null;
 
-            foreach (CreatureTemplate creatureTemplateType in creatureTemplateTypes)
+            foreach (CreatureTemplate template in creatureTemplates)
             {
-                if (creatureTemplateType.type == CreatureTemplate.Type.BlueLizard)
+                if (template.type == CreatureTemplate.Type.BlueLizard)
                 {
-                    blueLiz = creatureTemplateType;
+                    blueLiz = template;
                     
                 }
             }
 
             // Base lizard template used as the ancestor of the new breed. If it is not found, null
             // is passed on to the breed builder.
-            CreatureTemplate skeleton = null;
+            CreatureTemplate lizardAncestor = null;
 
-            foreach (CreatureTemplate creatureTemplateType in creatureTemplateTypes)
+            foreach (CreatureTemplate template in creatureTemplates)
             {
-                if (creatureTemplateType.type == CreatureTemplate.Type.LizardTemplate)
+                if (template.type == CreatureTemplate.Type.LizardTemplate)
                 {
-                    skeleton = creatureTemplateType;
+                    lizardAncestor = template;
         
                 }
             
@@ -170,8 +170,8 @@ namespace ReaperLizard
 
             // The new template is appended last, which is why the next line can reach it at Count
             // - 1.
-            creatureTemplateTypes.Add(LizardBreeds.BreedTemplate(EnumExt_ReaperLizard.ReaperLizard, skeleton, null, null, null));
-            creatureTemplateTypes[creatureTemplateTypes.Count - 1].name = "ReaperLizard";
+            creatureTemplates.Add(LizardBreeds.BreedTemplate(EnumExt_ReaperLizard.ReaperLizard, lizardAncestor, null, null, null));
+            creatureTemplates[creatureTemplates.Count - 1].name = "ReaperLizard";
 
             tileTypeResistances.Clear();
             tileConnectResistances.Clear();
@@ -182,9 +182,9 @@ namespace ReaperLizard
             
             StaticWorld.creatureTemplates = new CreatureTemplate[sizeBefore];
 
-            for (int j = 0; j < creatureTemplateTypes.Count; j++)
+            for (int j = 0; j < creatureTemplates.Count; j++)
             {
-                int index = (int)creatureTemplateTypes[j].type;
+                int index = (int)creatureTemplates[j].type;
 
                 // An index of -1 means the type has no registered enum value, so that template is
                 // left out of the table.
@@ -200,7 +200,7 @@ namespace ReaperLizard
                     Array.Resize(ref StaticWorld.creatureTemplates, index + 1);
                 }
 
-                StaticWorld.creatureTemplates[index] = creatureTemplateTypes[j];
+                StaticWorld.creatureTemplates[index] = creatureTemplates[j];
             }
 
             for (int i = 0; i < StaticWorld.creatureTemplates.Length; i++)

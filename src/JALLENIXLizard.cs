@@ -171,11 +171,11 @@ namespace ReaperLizard
                     return -100000f;
                 }
 
-                float num = 0f;
+                float score = 0f;
                 // Floor altitude is clamped to between 1 and 5, then divided by terrain proximity.
                 // For example, an altitude of 8 clamps to 5, and a proximity of 2 gives 2.5.
-                num = Mathf.Clamp((float)self.lizard.room.aimap.getAItile(testLurkPos).floorAltitude, 1f, 5f);
-                num /= self.lizard.room.aimap.getTerrainProximity(testLurkPos);
+                score = Mathf.Clamp((float)self.lizard.room.aimap.getAItile(testLurkPos).floorAltitude, 1f, 5f);
+                score /= self.lizard.room.aimap.getTerrainProximity(testLurkPos);
                 if (self.lizard.room.aimap.getAItile(testLurkPos).acc == AItile.Accessibility.Climb)
                 {
                     return -100000f;
@@ -183,21 +183,21 @@ namespace ReaperLizard
 
                 int visibility = (int)self.lizard.room.aimap.getAItile(testLurkPos).visibility;
                 // Being visible counts against a position: a visibility of 500 subtracts 0.5.
-                num -= (float)visibility / 1000f;
+                score -= (float)visibility / 1000f;
                 // Looks 10 tiles out in each of eight directions. Each spot in line of sight adds
                 // its visibility divided by 8000, which favours places that overlook open ground.
                 for (int i = 0; i < 8; i++)
                 {
                     if (self.lizard.room.VisualContact(testLurkPos.Tile, testLurkPos.Tile + Custom.eightDirections[i] * 10))
                     {
-                        num += (float)self.lizard.room.aimap.getAItile(testLurkPos.Tile + Custom.eightDirections[i] * 10).visibility / 8000f;
+                        score += (float)self.lizard.room.aimap.getAItile(testLurkPos.Tile + Custom.eightDirections[i] * 10).visibility / 8000f;
                     }
                 }
                 if (self.lizard.room.aimap.getAItile(testLurkPos).narrowSpace)
                 {
                     // Narrow spaces get a large penalty but stay above the outright rejection
                     // score.
-                    num -= 10000f;
+                    score -= 10000f;
                 }
                 for (int j = 0; j < self.AI.tracker.CreaturesCount; j++)
                 {
@@ -207,10 +207,10 @@ namespace ReaperLizard
                     // points within that range.
                     if (self.AI.tracker.GetRep(j).BestGuessForPosition().room == testLurkPos.room && !self.AI.tracker.GetRep(j).representedCreature.creatureTemplate.smallCreature && self.AI.tracker.GetRep(j).dynamicRelationship.currentRelationship.type != CreatureTemplate.Relationship.Type.Eats && self.AI.tracker.GetRep(j).BestGuessForPosition().Tile.FloatDist(testLurkPos.Tile) < 20f && self.AI.tracker.GetRep(j).representedCreature.creatureTemplate.bodySize >= self.lizard.Template.bodySize * 0.8f)
                     {
-                        num += self.AI.tracker.GetRep(j).BestGuessForPosition().Tile.FloatDist(testLurkPos.Tile) / 10f;
+                        score += self.AI.tracker.GetRep(j).BestGuessForPosition().Tile.FloatDist(testLurkPos.Tile) / 10f;
                     }
                 }
-                return num;
+                return score;
             }
             
             return orig(self, testLurkPos);
@@ -286,8 +286,8 @@ namespace ReaperLizard
             if (self.lizard.Template.type == EnumExt_ReaperLizard.ReaperLizard)
             {
                 // This breed speaks with the Pink lizard voice clips, lettered A to E.
-                string text = "Pink";
-                string[] array = new string[]
+                string voice = "Pink";
+                string[] letters = new string[]
                 {
                     "A",
                     "B",
@@ -295,13 +295,13 @@ namespace ReaperLizard
                     "D",
                     "E"
                 };
-                List<SoundID> list = new List<SoundID>();
+                List<SoundID> triggers = new List<SoundID>();
                 for (int i = 0; i < 5; i++)
                 {
                     SoundID soundID;
                     try
                     {
-                        soundID = Custom.ParseEnum<SoundID>("Lizard_Voice_" + text + "_" + array[i]);
+                        soundID = Custom.ParseEnum<SoundID>("Lizard_Voice_" + voice + "_" + letters[i]);
                     }
                     catch
                     {
@@ -310,17 +310,17 @@ namespace ReaperLizard
                     // Only triggers the sound loader marks as working are kept.
                     if (self.lizard.abstractCreature.world.game.soundLoader.workingTriggers[(int)soundID])
                     {
-                        list.Add(soundID);
+                        triggers.Add(soundID);
                     }
                 }
                 // If no clip is usable, the lizard stays silent.
-                if (list.Count == 0)
+                if (triggers.Count == 0)
                 {
                     return SoundID.None;
                 }
                 // The upper bound of the integer Range is exclusive, so every clip in the list can
                 // be picked.
-                return list[UnityEngine.Random.Range(0, list.Count)];
+                return triggers[UnityEngine.Random.Range(0, triggers.Count)];
 
             }
             else

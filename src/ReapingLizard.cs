@@ -42,19 +42,19 @@ namespace ReaperLizard
         {
             // The spark push is 2% of the jump vector; a 300 px jump gives sparks a 6 px drift
             // plus up to 10 px of random spread.
-            Vector2 veloctiyBasedOnParent = warpPos - base.firstChunk.pos;
+            Vector2 jumpVector = warpPos - base.firstChunk.pos;
             for (int i = 0; i < bodyChunks.Length; i++)
             {           
                 for (int m = 0; m < 3; m++)
                 {
-                    this.room.AddObject(new Spark(this.bodyChunks[i].pos, veloctiyBasedOnParent * 0.02f + UnityEngine.Random.insideUnitCircle * 10f, this.effectColor, null, 10, 50));
+                    this.room.AddObject(new Spark(this.bodyChunks[i].pos, jumpVector * 0.02f + UnityEngine.Random.insideUnitCircle * 10f, this.effectColor, null, 10, 50));
                 }
 
                 this.bodyChunks[i].pos = warpPos;
 
                 for (int n = 0; n < 3; n++)
                 {
-                    this.room.AddObject(new Spark(this.bodyChunks[i].pos, veloctiyBasedOnParent * 0.02f + UnityEngine.Random.insideUnitCircle * 10f, this.effectColor, null, 10, 50));
+                    this.room.AddObject(new Spark(this.bodyChunks[i].pos, jumpVector * 0.02f + UnityEngine.Random.insideUnitCircle * 10f, this.effectColor, null, 10, 50));
                 }
             }
         }
@@ -113,7 +113,7 @@ namespace ReaperLizard
                 // Delayed hits fire here once their timer reaches zero.
                 for (int i = 0; i < heldDamage.Count; i++)
                 {
-                    var x = heldDamage[i];
+                    var hold = heldDamage[i];
                     // HoldDamage is a struct, so the decremented copy has to be written back or
                     // the timer never moves.
                     if (heldDamage[i].useTime <= 0)
@@ -121,7 +121,7 @@ namespace ReaperLizard
                         // The flag opens Violence for this one call, so the replayed hit lands
                         // instead of being queued again.
                         this.canTakeDamage = true;
-                        this.Violence(x.source, x.directionAndMomentum, x.hitChunk, x.onAppendagePos, x.type, x.damage, x.stunBonus);
+                        this.Violence(hold.source, hold.directionAndMomentum, hold.hitChunk, hold.onAppendagePos, hold.type, hold.damage, hold.stunBonus);
                         // Removing at i shifts the next entry into i and the loop then steps past
                         // it; that entry just ticks one update later.
                         heldDamage.RemoveAt(i);
@@ -130,8 +130,8 @@ namespace ReaperLizard
                     }
                     else
                     {
-                        x.useTime--;
-                        heldDamage[i] = x;
+                        hold.useTime--;
+                        heldDamage[i] = hold;
                     }
                 }
             }
@@ -139,14 +139,14 @@ namespace ReaperLizard
             // health capped at 1, release and destroy.
             if (this.grasps[0] != null && this.grasps[0].grabbed != null && this.grasps[0].grabbed is Creature && (this.grasps[0].grabbed as Creature).dead && UnityEngine.Random.value < 0.05f)
             {
-                PhysicalObject grabb = this.grasps[0].grabbed;
+                PhysicalObject prey = this.grasps[0].grabbed;
                 if (this.graphicsModule != null && this.smoke != null)
                 {
-                    for (int k = 0; k < grabb.bodyChunks.Length; k++)
+                    for (int k = 0; k < prey.bodyChunks.Length; k++)
                     {
                         for (int l = 0; l < 4; l++)
                         {
-                            smoke.EmitSmoke(grabb.bodyChunks[k].pos + UnityEngine.Random.insideUnitCircle * grabb.bodyChunks[k].rad, UnityEngine.Random.insideUnitCircle * 7f + Vector2.up * UnityEngine.Random.value * 20f, this.effectColor, 0);
+                            smoke.EmitSmoke(prey.bodyChunks[k].pos + UnityEngine.Random.insideUnitCircle * prey.bodyChunks[k].rad, UnityEngine.Random.insideUnitCircle * 7f + Vector2.up * UnityEngine.Random.value * 20f, this.effectColor, 0);
 
                         }
                     }
@@ -159,7 +159,7 @@ namespace ReaperLizard
                 this.ReleaseGrasp(0);
                 // Keeps trailing smoke for 40 updates after a meal.
                 this.eatSmokeTime = 40;
-                grabb.Destroy();
+                prey.Destroy();
             }
             if (this.shadowMode)
             {

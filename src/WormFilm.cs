@@ -221,12 +221,12 @@ namespace ReaperLizard
             for (int i = 0; i < 20; i++)
             {
                 float f = (float)i / 19f;
-                float num = 580f;
+                float ceilingHeight = 580f;
                 if (self.Inverted)
                 {
-                    num = 22000f;
+                    ceilingHeight = 22000f;
                 }
-                self.AddElement(new VoidSeaScene.VoidCeiling(self, "clouds" + (i % 3 + 1).ToString(), new Vector2(0f, num), Mathf.Lerp(1.5f, 25f, Mathf.Pow(f, 1.5f)), i));
+                self.AddElement(new VoidSeaScene.VoidCeiling(self, "clouds" + (i % 3 + 1).ToString(), new Vector2(0f, ceilingHeight), Mathf.Lerp(1.5f, 25f, Mathf.Pow(f, 1.5f)), i));
             }
             for (int j = 0; j < 150; j++)
             {
@@ -234,28 +234,28 @@ namespace ReaperLizard
             }
             self.lastVoidSeaModes = new bool[room.game.cameras.Length];
             // With one worm, f2 works out as 0/0, but it is never used.
-            int num8 = 1;
+            int wormCount = 1;
             self.worms = new List<VoidWorm>();
-            for (int k = 0; k < num8; k++)
+            for (int k = 0; k < wormCount; k++)
             {
-                float f2 = (float)k / (float)(num8 - 1);
+                float f2 = (float)k / (float)(wormCount - 1);
                 self.worms.Add(new VoidWorm(self, default, 1f, k == 0));
                 self.AddElement(self.worms[self.worms.Count - 1]);
             }
-            int num9 = 0;
-            for (int l = 0; l < num9; l++)
+            int backgroundWormCount = 0;
+            for (int l = 0; l < backgroundWormCount; l++)
             {
-                float f3 = (float)l / (float)(num9 - 1);
+                float f3 = (float)l / (float)(backgroundWormCount - 1);
                 self.worms.Add(new VoidWorm(self, default, Mathf.Lerp(8f, 50f, Mathf.Pow(f3, 0.75f)), false));
                 self.AddElement(self.worms[self.worms.Count - 1]);
             }
-            int num10 = 0;
-            for (int m = 0; m < num10; m++)
+            int distantWormLightCount = 0;
+            for (int m = 0; m < distantWormLightCount; m++)
             {
-                float t = (float)m / (float)(num10 - 1);
+                float t = (float)m / (float)(distantWormLightCount - 1);
                 float d = Mathf.Lerp(0.030303031f, 0.0010204081f, t);
-                float num11 = Mathf.Lerp(1f / d, Mathf.Lerp(33f, 980f, t), 0.85f);
-                self.AddElement(new DistantWormLight(self, num11, m));
+                float depth = Mathf.Lerp(1f / d, Mathf.Lerp(33f, 980f, t), 0.85f);
+                self.AddElement(new DistantWormLight(self, depth, m));
             }
             if (self.Inverted)
             {
