@@ -174,23 +174,23 @@ namespace ReaperLizard
                 float score = 0f;
                 // Floor altitude is clamped to between 1 and 5, then divided by terrain proximity.
                 // For example, an altitude of 8 clamps to 5, and a proximity of 2 gives 2.5.
-                score = Mathf.Clamp((float)self.lizard.room.aimap.getAItile(testLurkPos).floorAltitude, 1f, 5f);
+                score = Mathf.Clamp(self.lizard.room.aimap.getAItile(testLurkPos).floorAltitude, 1f, 5f);
                 score /= self.lizard.room.aimap.getTerrainProximity(testLurkPos);
                 if (self.lizard.room.aimap.getAItile(testLurkPos).acc == AItile.Accessibility.Climb)
                 {
                     return -100000f;
                 }
 
-                int visibility = (int)self.lizard.room.aimap.getAItile(testLurkPos).visibility;
+                int visibility = self.lizard.room.aimap.getAItile(testLurkPos).visibility;
                 // Being visible counts against a position: a visibility of 500 subtracts 0.5.
-                score -= (float)visibility / 1000f;
+                score -= visibility / 1000f;
                 // Looks 10 tiles out in each of eight directions. Each spot in line of sight adds
                 // its visibility divided by 8000, which favours places that overlook open ground.
                 for (int i = 0; i < 8; i++)
                 {
                     if (self.lizard.room.VisualContact(testLurkPos.Tile, testLurkPos.Tile + Custom.eightDirections[i] * 10))
                     {
-                        score += (float)self.lizard.room.aimap.getAItile(testLurkPos.Tile + Custom.eightDirections[i] * 10).visibility / 8000f;
+                        score += self.lizard.room.aimap.getAItile(testLurkPos.Tile + Custom.eightDirections[i] * 10).visibility / 8000f;
                     }
                 }
                 if (self.lizard.room.aimap.getAItile(testLurkPos).narrowSpace)

@@ -203,15 +203,15 @@ namespace ReaperLizard
             {
                 // The inverted scene puts the worms above the room and the player far below; the
                 // normal scene is the reverse.
-                self.voidWormsAltitude = (float)(room.PixelHeight + 30000);
+                self.voidWormsAltitude = room.PixelHeight + 30000;
                 self.playerY = -10000f;
-                self.sceneOrigo = new Vector2((float)room.PixelWidth / 2f, (float)room.PixelHeight);
+                self.sceneOrigo = new Vector2(room.PixelWidth / 2f, room.PixelHeight);
             }
             else
             {
                 self.voidWormsAltitude = -11000f;
                 self.playerY = 10000f;
-                self.sceneOrigo = new Vector2((float)room.PixelWidth / 2f, 0f);
+                self.sceneOrigo = new Vector2(room.PixelWidth / 2f, 0f);
             }
             self.voidSeaBackground = new VoidSeaScene.VoidSeaBkg(self);
             self.AddElement(self.voidSeaBackground);
@@ -220,7 +220,7 @@ namespace ReaperLizard
             self.AddElement(self.theEgg);
             for (int i = 0; i < 20; i++)
             {
-                float f = (float)i / 19f;
+                float f = i / 19f;
                 float ceilingHeight = 580f;
                 if (self.Inverted)
                 {
@@ -238,21 +238,21 @@ namespace ReaperLizard
             self.worms = new List<VoidWorm>();
             for (int k = 0; k < wormCount; k++)
             {
-                float f2 = (float)k / (float)(wormCount - 1);
+                float f2 = (float)k / (wormCount - 1);
                 self.worms.Add(new VoidWorm(self, default, 1f, k == 0));
                 self.AddElement(self.worms[self.worms.Count - 1]);
             }
             int backgroundWormCount = 0;
             for (int l = 0; l < backgroundWormCount; l++)
             {
-                float f3 = (float)l / (float)(backgroundWormCount - 1);
+                float f3 = (float)l / (backgroundWormCount - 1);
                 self.worms.Add(new VoidWorm(self, default, Mathf.Lerp(8f, 50f, Mathf.Pow(f3, 0.75f)), false));
                 self.AddElement(self.worms[self.worms.Count - 1]);
             }
             int distantWormLightCount = 0;
             for (int m = 0; m < distantWormLightCount; m++)
             {
-                float t = (float)m / (float)(distantWormLightCount - 1);
+                float t = (float)m / (distantWormLightCount - 1);
                 float d = Mathf.Lerp(0.030303031f, 0.0010204081f, t);
                 float depth = Mathf.Lerp(1f / d, Mathf.Lerp(33f, 980f, t), 0.85f);
                 self.AddElement(new DistantWormLight(self, depth, m));
