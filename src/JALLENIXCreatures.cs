@@ -79,8 +79,6 @@ namespace ReaperLizard
                 return;
             }
 
-            var critTypeCeiling = self.creatureTemplate.TopAncestor().type;
-
             // Only this type is built here. Every other type goes to orig, and the early return
             // stops the AI and stuck-object steps below from running a second time after orig has
             // done its own.
@@ -140,20 +138,6 @@ namespace ReaperLizard
             // Works on a copy, because the static array is replaced below.
             creatureTemplates.AddRange(StaticWorld.creatureTemplates);
 
-            List<TileTypeResistance> tileTypeResistances = new List<TileTypeResistance>();
-            List<TileConnectionResistance> tileConnectResistances = new List<TileConnectionResistance>();
-
-            CreatureTemplate blueLiz = null;
-
-            foreach (CreatureTemplate template in creatureTemplates)
-            {
-                if (template.type == CreatureTemplate.Type.BlueLizard)
-                {
-                    blueLiz = template;
-                    
-                }
-            }
-
             // Base lizard template used as the ancestor of the new breed. If it is not found, null
             // is passed on to the breed builder.
             CreatureTemplate lizardAncestor = null;
@@ -172,9 +156,6 @@ namespace ReaperLizard
             // - 1.
             creatureTemplates.Add(LizardBreeds.BreedTemplate(EnumExt_ReaperLizard.ReaperLizard, lizardAncestor, null, null, null));
             creatureTemplates[creatureTemplates.Count - 1].name = "ReaperLizard";
-
-            tileTypeResistances.Clear();
-            tileConnectResistances.Clear();
 
             // The new array starts at the number of registered type values. It only grows if a
             // template's index falls beyond that.

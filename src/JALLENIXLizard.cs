@@ -76,7 +76,6 @@ namespace ReaperLizard
                 liz.limbGripDelay = 1;
 
 
-                creatureTemplate.type = type;
                 // Toughness is not set in this method, so it is the inherited Green Lizard value.
                 // Damage resistance is twice that value, so a toughness of 2 gives 4.
                 creatureTemplate.baseDamageResistance = liz.toughness * 2f;
@@ -171,10 +170,9 @@ namespace ReaperLizard
                     return -100000f;
                 }
 
-                float score = 0f;
                 // Floor altitude is clamped to between 1 and 5, then divided by terrain proximity.
                 // For example, an altitude of 8 clamps to 5, and a proximity of 2 gives 2.5.
-                score = Mathf.Clamp(self.lizard.room.aimap.getAItile(testLurkPos).floorAltitude, 1f, 5f);
+                float score = Mathf.Clamp(self.lizard.room.aimap.getAItile(testLurkPos).floorAltitude, 1f, 5f);
                 score /= self.lizard.room.aimap.getTerrainProximity(testLurkPos);
                 if (self.lizard.room.aimap.getAItile(testLurkPos).acc == AItile.Accessibility.Climb)
                 {

@@ -167,7 +167,6 @@ namespace ReaperLizard
                 // one in the room.
                 if (this.pumpkin == null || (this.pumpkin != null && this.pumpkin.slatedForDeletetion))
                 {
-                    this.pumpkin = null;
                     this.pumpkin = new PumpkinSuit(this.firstChunk.pos, this);
                     this.room.AddObject(pumpkin);
                 }
@@ -229,10 +228,7 @@ namespace ReaperLizard
                 {
                     if (this.smoke != null)
                     {
-                        Color reaperCol = this.effectColor;
-                        // The effect colour is overwritten right away; the smoke takes the
-                        // palette's black colour.
-                        reaperCol = (this.graphicsModule as LizardGraphics).palette.blackColor;
+                        Color reaperCol = (this.graphicsModule as LizardGraphics).palette.blackColor;
                         for (int i = 0; i < base.bodyChunks.Length; i++)
                         {
                             smoke.EmitSmoke(base.bodyChunks[i].pos + UnityEngine.Random.insideUnitCircle * 50f, UnityEngine.Random.insideUnitCircle * 10f, reaperCol, 0);

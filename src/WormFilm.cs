@@ -179,7 +179,6 @@ namespace ReaperLizard
         {
             self.room = room;
             self.elements = new List<BackgroundScene.BackgroundSceneElement>();
-            self.room = room;
             if (ModManager.MMF)
             {
                 self.meltingObjects = new List<VoidSeaScene.MeltingItem>();
@@ -233,12 +232,10 @@ namespace ReaperLizard
                 self.AddElement(new VoidSeaScene.VoidSprite(self, Mathf.Lerp(0.5f, 15f, Mathf.Pow(UnityEngine.Random.value, 2f)), j));
             }
             self.lastVoidSeaModes = new bool[room.game.cameras.Length];
-            // With one worm, f2 works out as 0/0, but it is never used.
             int wormCount = 1;
             self.worms = new List<VoidWorm>();
             for (int k = 0; k < wormCount; k++)
             {
-                float f2 = (float)k / (wormCount - 1);
                 self.worms.Add(new VoidWorm(self, default, 1f, k == 0));
                 self.AddElement(self.worms[self.worms.Count - 1]);
             }
