@@ -44,13 +44,13 @@ namespace ReaperLizard
                 creatureTemplate.type = type;
 
                 liz.baseSpeed = 6.7f;
-                liz.terrainSpeeds[1] = new LizardBreedParams.SpeedMultiplier(1f, 1f, 1f, 1f);
-                liz.terrainSpeeds[2] = new LizardBreedParams.SpeedMultiplier(1f, 1f, 1f, 1f);
-                liz.terrainSpeeds[3] = new LizardBreedParams.SpeedMultiplier(1f, 1f, 1f, 1f);
-                // Terrain speed slots 4 and 5 cut the first multiplier to 0.1. Slots 1 to 3 are
-                // set to a neutral 1.
-                liz.terrainSpeeds[4] = new LizardBreedParams.SpeedMultiplier(0.1f, 1f, 1f, 1f);
-                liz.terrainSpeeds[5] = new LizardBreedParams.SpeedMultiplier(0.1f, 1f, 1f, 1f);
+                liz.terrainSpeeds[(int)AItile.Accessibility.Floor] = new LizardBreedParams.SpeedMultiplier(1f, 1f, 1f, 1f);
+                liz.terrainSpeeds[(int)AItile.Accessibility.Corridor] = new LizardBreedParams.SpeedMultiplier(1f, 1f, 1f, 1f);
+                liz.terrainSpeeds[(int)AItile.Accessibility.Climb] = new LizardBreedParams.SpeedMultiplier(1f, 1f, 1f, 1f);
+                // Wall and ceiling speeds cut the first multiplier to 0.1. Floor, corridor and
+                // climb speeds are set to a neutral 1.
+                liz.terrainSpeeds[(int)AItile.Accessibility.Wall] = new LizardBreedParams.SpeedMultiplier(0.1f, 1f, 1f, 1f);
+                liz.terrainSpeeds[(int)AItile.Accessibility.Ceiling] = new LizardBreedParams.SpeedMultiplier(0.1f, 1f, 1f, 1f);
                 liz.headGraphics = new int[5];
                 liz.standardColor = new Color(0.7f, 0.3f, 0f);
                 liz.biteDelay = 4;
@@ -80,8 +80,8 @@ namespace ReaperLizard
                 // Damage resistance is twice that value, so a toughness of 2 gives 4.
                 creatureTemplate.baseDamageResistance = liz.toughness * 2f;
                 creatureTemplate.baseStunResistance = liz.toughness;
-                creatureTemplate.damageRestistances[2, 0] = 2.5f;
-                creatureTemplate.damageRestistances[2, 1] = 3f;
+                creatureTemplate.damageRestistances[(int)Creature.DamageType.Bite, 0] = 2.5f;
+                creatureTemplate.damageRestistances[(int)Creature.DamageType.Bite, 1] = 3f;
 
                 return creatureTemplate;
             }
